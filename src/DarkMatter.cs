@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class DarkMatter : MonoBehaviour {
+	void Awake() {
+		DontDestroyOnLoad(gameObject);
+	}
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class FrontScreenCamera : MonoBehaviour {
+	
+	// Use this for initialization
+	void Start () {
+		
+		Globals.mainCamera = transform.FindChild("Main Camera").transform;
+		
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		transform.RotateAround(Vector3.up, -Time.deltaTime * 0.5f);	
+	}
+}
