@@ -29,9 +29,10 @@ public class IAS :MonoBehaviour {
 	private string m_androidPackgeName;
 	[SerializeField]
 	private string m_iosAppId;
+	[SerializeField]
+	private string m_baseUrl = "http://ias.example/ad/";
 
 	private const float REFRESH_RATE = 1800;  // 30 * 60 seconds
-	private const string BASE_URL = "http://ias.example/ad/";
 
 	private bool m_ready;   // Ad info received
 	private bool m_show;   // Ad is shown on screen
@@ -124,7 +125,7 @@ public class IAS :MonoBehaviour {
 
 	private string FormJSONUrl (AdSize adSize, bool isHD = false)
 	{
-		string url = BASE_URL + ((int)m_platform + (int)adSize).ToString () + FileExtension.Json.GetDescription ();
+		string url = m_baseUrl + ((int)m_platform + (int)adSize).ToString () + FileExtension.Json.GetDescription ();
 		if (isHD)
 			url += "/" + isHD.ToString ().ToLower ();
 		return url;
@@ -132,7 +133,7 @@ public class IAS :MonoBehaviour {
 
 	private string FormXMLUrl (AdSize adSize, bool isHD = false)
 	{
-		string url = BASE_URL + ((int)m_platform + (int)adSize).ToString () + FileExtension.Xml.GetDescription ();
+		string url = m_baseUrl + ((int)m_platform + (int)adSize).ToString () + FileExtension.Xml.GetDescription ();
 		if (isHD)
 			url += "/" + isHD.ToString ();
 		return url;

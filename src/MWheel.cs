@@ -80,7 +80,6 @@ public class MWheel : MonoBehaviour
 		float graphicStartHeight = graphic.transform.position.y;
 
 		Vector3 downDir = transform.TransformDirection(Vector3.down);
-		RaycastHit hit = new RaycastHit();
 
 		if(Physics.Raycast(transform.position,downDir,out hit,suspensionRange + wheelRadius))
 		{

@@ -24,7 +24,7 @@ public class btnScript : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
-
+        showText();
     }
     
     // Update is called once per frame
@@ -34,13 +34,37 @@ public class btnScript : MonoBehaviour {
 
     void OnMouseEnter()
     {    
+        if (customColors) txtMesh.color = txtHLcolor;
+        playSnd(overSnd);
     }
 
     void OnMouseExit()
     {    
+        if (customColors) txtMesh.color = txtColor;
     }
 
     void OnMouseDown()
     {    
+        playSnd(clickSnd);
+        if (switchBtn)
+        {
+            switchState = !switchState;
+            showText();
+        }
+        MenuBtnActions.doAction(clickAction, switchState);
+    }
+
+    void showText()
+    {
+        if (switchBtn)
+            txtMesh.text = swchBtnString + (switchState ? swchBtnString_true : swchBtnString_false);
+        else
+            txtMesh.text = txt;
+    }
+
+    void playSnd(AudioClip snd)
+    {
+        if (snd != null && Globals.soundEnabled)
+            GetComponent<AudioSource>().PlayOneShot(snd);
     }
 }

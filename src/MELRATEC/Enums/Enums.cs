@@ -6,7 +6,8 @@ namespace MELRATEC.Enums {
 		None = 0,
 		Itunes = 1,
 		Amazon = 2,
-		GooglePlay = 3
+		GooglePlay = 3,
+		Localhost = 4
 	}
 
 
