@@ -22,7 +22,7 @@ namespace AdFeed
 		private AdFeedServer(int port)
 		{
 			m_host = "http://127.0.0.1:" + port;
-			m_dataDir = Path.Combine(AppContext.BaseDirectory, "AdFeed");
+			m_dataDir = Path.Combine(AppContext.BaseDirectory, "AdFeed", "data");
 			m_listener = new HttpListener();
 			m_listener.Prefixes.Add(m_host + "/");
 			m_listener.Start();

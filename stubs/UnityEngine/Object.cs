@@ -164,6 +164,10 @@ namespace UnityEngine {
 			return null;
 		}
 
+		public T[] GetComponents<T>() where T : Component {
+			return components.OfType<T>().Where(c => !c.destroyed).ToArray();
+		}
+
 		public void SendMessage(string methodName) {
 			foreach (MonoBehaviour mb in components.OfType<MonoBehaviour>().ToList())
 				Host.Send(mb, methodName);

@@ -1,0 +1,90 @@
+/*
+ * The host program: does Unity's part for the game's scripts and no more. It starts the ad feed
+ * server stand-in, registers the scenes in build order, loads the first one and then reads the
+ * player's commands, one a line, from standard input (see README.md), printing what happens.
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using AdFeed;
+using TouchScript.Gestures;
+using UnityEngine;
+
+public static class Program {
+	public static void Main() {
+		using (AdFeedServer server = AdFeedServer.Start()) {
+			Scenes.Register(server.BaseUrl);
+			Host.Boot();
+			string line;
+			while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
+				Run(line);
+		}
+	}
+
+	/// <summary>Runs one command line: frames, click, touch, release, gui, platform or show.</summary>
+	public static void Run(string line) {
+		string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0) return;
+		string rest = line.Trim().Substring(words[0].Length).Trim();
+		GameObject target = words.Length > 1 ? GameObject.Find(words[1]) : null;
+		switch (words[0]) {
+		case "frames":
+			KeyCode[] keys = words.Skip(2).Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray();
+			for (int i = 0; i < int.Parse(words[1]) && !Host.QuitRequested; i++) {
+				Host.SetKeys(keys);
+				Host.Frame();
+			}
+			Host.SetKeys(new KeyCode[0]);
+			break;
+		case "click":
+			if (target == null) Host.Output("no active object " + words[1]);
+			else if (target.GetComponent<UIButton>() != null && !target.GetComponent<UIButton>().isEnabled) Host.Output(words[1] + " is disabled");
+			else target.SendMessage(words.Length > 2 ? words[2] : "OnClick");
+			break;
+		case "touch":
+		case "release":
+			if (target == null) Host.Output("no active object " + words[1]);
+			else if (words[0] == "touch") target.GetComponent<PressGesture>().State = Gesture.GestureState.Recognized;
+			else target.GetComponent<ReleaseGesture>().State = Gesture.GestureState.Recognized;
+			break;
+		case "gui":
+			Host.ClickGui(rest);
+			break;
+		case "platform":
+			Host.platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), rest, true);
+			break;
+		case "show":
+			if (words.Length > 1) Show(target, words[1]);
+			else Show();
+			break;
+		default:
+			Host.Output("unknown command " + words[0]);
+			break;
+		}
+	}
+
+	static string PathOf(Transform t) {
+		return t.parent == null ? t.gameObject.name : PathOf(t.parent) + "/" + t.gameObject.name;
+	}
+
+	static void Show() {
+		Host.Output("level " + Application.loadedLevel + " " + Host.SceneName(Application.loadedLevel) + ", time scale " + Time.timeScale);
+		List<GameObject> active = Host.Objects.Where(o => o.activeInHierarchy).ToList();
+		foreach (GameObject o in active)
+			foreach (UILabel l in o.GetComponents<UILabel>())
+				Host.Output("label " + PathOf(o.transform) + " = " + l.text.Replace("\n", " | "));
+		foreach (GameObject o in active)
+			foreach (AudioSource s in o.GetComponents<AudioSource>())
+				foreach (string clip in s.Sounding()) Host.Output("sound " + PathOf(o.transform) + ": " + clip);
+		foreach (string d in Host.DrawList) Host.Output("draw " + d);
+	}
+
+	static void Show(GameObject o, string path) {
+		if (o == null) {
+			Host.Output("no active object " + path);
+			return;
+		}
+		Host.Output(path + " at " + o.transform.position + " euler " + o.transform.eulerAngles);
+		foreach (Component c in o.GetComponents<Component>().Skip(1)) Host.Output("  " + c);
+	}
+}
