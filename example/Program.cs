@@ -26,7 +26,13 @@ public static class Program {
 		string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0) return;
 		string rest = line.Trim().Substring(words[0].Length).Trim();
-		GameObject target = words.Length > 1 ? GameObject.Find(words[1]) : null;
+		// A path may hold spaces; click takes a last word as its message when the whole is no path.
+		string path = rest, message = "OnClick";
+		if (words[0] == "click" && GameObject.Find(rest) == null && words.Length > 2) {
+			path = rest.Substring(0, rest.LastIndexOf(' '));
+			message = words[words.Length - 1];
+		}
+		GameObject target = path.Length > 0 ? GameObject.Find(path) : null;
 		switch (words[0]) {
 		case "frames":
 			KeyCode[] keys = words.Skip(2).Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray();
@@ -37,13 +43,13 @@ public static class Program {
 			Host.SetKeys(new KeyCode[0]);
 			break;
 		case "click":
-			if (target == null) Host.Output("no active object " + words[1]);
-			else if (target.GetComponent<UIButton>() != null && !target.GetComponent<UIButton>().isEnabled) Host.Output(words[1] + " is disabled");
-			else target.SendMessage(words.Length > 2 ? words[2] : "OnClick");
+			if (target == null) Host.Output("no active object " + path);
+			else if (target.GetComponent<UIButton>() != null && !target.GetComponent<UIButton>().isEnabled) Host.Output(path + " is disabled");
+			else target.SendMessage(message);
 			break;
 		case "touch":
 		case "release":
-			if (target == null) Host.Output("no active object " + words[1]);
+			if (target == null) Host.Output("no active object " + path);
 			else if (words[0] == "touch") target.GetComponent<PressGesture>().State = Gesture.GestureState.Recognized;
 			else target.GetComponent<ReleaseGesture>().State = Gesture.GestureState.Recognized;
 			break;
@@ -54,7 +60,7 @@ public static class Program {
 			Host.platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), rest, true);
 			break;
 		case "show":
-			if (words.Length > 1) Show(target, words[1]);
+			if (words.Length > 1) Show(target, path);
 			else Show();
 			break;
 		default:

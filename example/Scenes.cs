@@ -158,7 +158,7 @@ public static class Scenes {
 		holder.Labels.Add(new LabelTranslationDetails("menu.start", Label(panel + "choosing/btnStartRace/Label", "menu.start")));
 
 		// The 3D text menu.
-		At("Menus").AddComponent<Animation>();
+		At("Menus").AddComponent<Animation>().Play();
 		At("Menus").AddComponent<MainMenu>();
 		string[] menu = { "resume", "restart", "nextrace", "startrace", "gotoPickScreen", "backToMain", "quitGame", "soundToggle", "newGame" };
 		for (int i = 0; i < menu.Length; i++) {

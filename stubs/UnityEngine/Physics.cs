@@ -141,8 +141,18 @@ namespace UnityEngine {
 			return b;
 		}
 
-		static List<Collider> Colliders() {
-			return Host.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>()).ToList();
+		static List<KeyValuePair<Collider, Bounds>> boxes;
+		static int boxesFrame = -1, boxesStep = -1, step;
+
+		/// <summary>The active colliders with their world boxes, worked out once a physics step.</summary>
+		static List<KeyValuePair<Collider, Bounds>> Colliders() {
+			if (boxesFrame != Host.frameCount || boxesStep != step) {
+				boxesFrame = Host.frameCount;
+				boxesStep = step;
+				boxes = Host.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>())
+					.Select(c => new KeyValuePair<Collider, Bounds>(c, c.bounds)).ToList();
+			}
+			return boxes;
 		}
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) {
@@ -155,8 +165,9 @@ namespace UnityEngine {
 			hitInfo = new RaycastHit();
 			Ray ray = new Ray(origin, direction);
 			float best = distance;
-			foreach (Collider c in Colliders()) {
-				Bounds b = c.bounds;
+			foreach (KeyValuePair<Collider, Bounds> box in Colliders()) {
+				Collider c = box.Key;
+				Bounds b = box.Value;
 				float d;
 				if ((layerMask & 1 << c.gameObject.layer) == 0 || b.Contains(origin) || !b.IntersectRay(ray, out d) || d > best) continue;
 				best = d;
@@ -178,20 +189,21 @@ namespace UnityEngine {
 			List<Rigidbody> bodies = Host.objects.Where(o => o.activeInHierarchy)
 				.Select(o => o.GetComponent<Rigidbody>()).Where(r => r != null).ToList();
 			foreach (Rigidbody rb in bodies) rb.Integrate(dt);
-			List<Collider> all = Colliders();
+			step++;
+			List<KeyValuePair<Collider, Bounds>> all = Colliders();
+			List<Rigidbody> owners = all.Select(c => c.Key.attachedRigidbody).ToList();
 			HashSet<string> nowTouching = new HashSet<string>(), nowTriggered = new HashSet<string>();
 			for (int i = 0; i < all.Count; i++)
 				for (int j = i + 1; j < all.Count; j++) {
-					Collider a = all[i], b = all[j];
-					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-					if (ra == rb || (ra == null && rb == null)) continue;
+					Collider a = all[i].Key, b = all[j].Key;
+					Rigidbody ra = owners[i], rb = owners[j];
+					if (ra == rb || (ra == null && rb == null) || !all[i].Value.Intersects(all[j].Value)) continue;
 					if (ra == null) {
 						Collider t = a; a = b; b = t;
 						ra = rb; rb = null;
 					}
 					string key = a.GetHashCode() + ":" + b.GetHashCode();
 					if (a.isTrigger || b.isTrigger) {
-						if (!a.bounds.Intersects(b.bounds)) continue;
 						nowTriggered.Add(key);
 						if (!triggered.Contains(key)) {
 							Message(ra.gameObject, "OnTriggerEnter", b);
