@@ -128,7 +128,7 @@ public static class Scenes {
 		Set(inter, "m_platform", AdInter.Platform.GooglePlay);
 		Set(inter, "m_googleplayInterstitialId", "ca-app-pub-0000000000000000/0000000000");
 		At("DarkMatter").AddComponent<DarkMatter>();
-		Set(At("Console").AddComponent<Helper.Console>(), "m_key", KeyCode.BackQuote);
+		Set(At("DarkMatter/Console").AddComponent<Helper.Console>(), "m_key", KeyCode.BackQuote);
 
 		// The showroom: the car spins, its body shows the chosen colour and decal.
 		BikeSelectionRoom room = At("FrontScreenGuiCamera").AddComponent<BikeSelectionRoom>();
@@ -222,7 +222,7 @@ public static class Scenes {
 		MCar[] players = new MCar[opponents + 1];
 		float dir = reversed ? -1 : 1;
 		for (int i = 0; i <= opponents; i++)
-			players[i] = Car(i == 0 ? "PlayerCar" : "Opponent" + i, new Vector3(dir * (-10 - 8 * (i / 2)), 0.5f, -50 + (i % 2 == 0 ? -3 : 3)), reversed ? 270 : 90, i == 0);
+			players[i] = Car(i == 0 ? "PlayerCar" : "Opponent" + i, new Vector3(dir * (-10 - 5 * i), 0.5f, -50 + (i % 2 == 0 ? -3 : 3)), reversed ? 270 : 90, i == 0);
 
 		GameObject master = At("WaypointMaster");
 		master.tag = "WaypointMaster";
@@ -276,7 +276,7 @@ public static class Scenes {
 			MWheel mw = w.AddComponent<MWheel>();
 			mw.wheelRadius = 0.4f;
 			mw.suspensionRange = 0.4f;
-			mw.suspensionForce = 80;
+			mw.suspensionForce = 120;
 			mw.compressionFrictionFactor = 0.5f;
 			mw.sidewaysSlipVelocity = 10;
 			mw.sidewaysSlipForce = 200;
@@ -290,9 +290,9 @@ public static class Scenes {
 		m.wheelRR = wheels[3];
 		m.frontWheelSteering = true;
 		m.rearWheelDrive = true;
-		m.minSteeringAngle = 10;
+		m.minSteeringAngle = 4;
 		m.maxSteeringAngle = 30;
-		m.highSpeed = 40;
+		m.highSpeed = 30;
 		m.maxAcceleration = 25;
 		m.maxMotorSpeed = 40;
 		m.minTorque = 30;

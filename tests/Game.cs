@@ -13,20 +13,23 @@ using UnityEngine;
 
 public sealed class Game {
 	static readonly AdFeedServer server;
+	/// <summary>The static fields of the game and of the stand-ins that keep state, as a new process has them.</summary>
+	static readonly List<KeyValuePair<FieldInfo, object>> statics = new List<KeyValuePair<FieldInfo, object>>();
 	public readonly List<string> Output = new List<string>();
 
 	static Game() {
+		Type[] stand = { typeof(AdmobAd), typeof(AdmobAdAgent), typeof(Language), typeof(GUI), typeof(Gizmos) };
+		foreach (Type t in typeof(Globals).Assembly.GetTypes().Concat(stand).Where(t => !t.ContainsGenericParameters)) {
+			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (!f.IsLiteral && !f.IsInitOnly) statics.Add(new KeyValuePair<FieldInfo, object>(f, f.GetValue(null)));
+		}
 		server = AdFeedServer.Start();
 		Scenes.Register(server.BaseUrl);
 	}
 
 	public Game(RuntimePlatform platform = RuntimePlatform.WindowsPlayer) {
-		Type[] stand = { typeof(AdmobAd), typeof(AdmobAdAgent), typeof(Language), typeof(GUI), typeof(Gizmos) };
-		foreach (Type t in typeof(Globals).Assembly.GetTypes().Concat(stand).Where(t => !t.ContainsGenericParameters)) {
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
-			if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
-		}
+		foreach (KeyValuePair<FieldInfo, object> f in statics) f.Key.SetValue(null, f.Value);
 		Host.Output = Output.Add;
 		Host.platform = platform;
 		Host.Boot();

@@ -313,6 +313,12 @@ namespace UnityEngine {
 		public override string ToString() {
 			IEnumerable<string> fields = GetType().GetFields(BindingFlags.Instance | BindingFlags.Public)
 				.Select(f => f.Name + "=" + Host.Describe(f.GetValue(this)));
+			for (Type t = GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (PropertyInfo p in t.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+					try {
+						fields = fields.Append(p.Name + "=" + Host.Describe(p.GetValue(this)));
+					} catch (TargetInvocationException) {
+					}
 			return GetType().Name + " { " + string.Join(", ", fields) + " }";
 		}
 	}
