@@ -307,4 +307,29 @@ public class RaceTests {
 		g.Run("frames 10");
 		Assert.DoesNotContain(GameObject.Find("PlayerCar/CarSounds").GetComponents<AudioSource>(), s => s.isPlaying && s.clip.name.StartsWith("crash"));
 	}
+
+	[Fact]
+	public void TouchButtonsDriveOnAndroidAndWorkTheMenu() {
+		Game g = new Game(RuntimePlatform.Android);
+		g.StartRace();
+		Assert.Equal(72, Game.Get<TouchScript.TouchManager>("TouchScript").LiveDPI);
+		g.Run("touch " + Hud + "Touch/btnUp", "touch " + Hud + "Touch/btnLeft", "frames 60");
+		Assert.Equal(1, Player.motorInput);
+		Assert.Equal(-1, Player.steeringInput);
+		g.Run("release " + Hud + "Touch/btnUp", "release " + Hud + "Touch/btnLeft", "frames 10");
+		Assert.Equal(0.5f, Player.motorInput, 2);
+		Player.addNitro(20);
+		g.Run("touch " + Hud + "Touch/btnNitro", "frames 60");
+		Assert.InRange(Player.nitro, 9, 11);
+		g.Run("release " + Hud + "Touch/btnNitro", "touch " + Hud + "Touch/btnPause", "frames 2");
+		Assert.True(Globals.paused());
+		g.Run("touch " + Hud + "Touch/btnPause", "frames 2", "touch " + Hud + "Touch/btnReset", "frames 1");
+		Assert.False(Globals.paused());
+		Assert.False(UniversalInput.ResetKey);
+		Assert.Equal(-50, Player.transform.position.z, 1);
+		g.Run("touch " + Hud + "Touch/btnSkip", "frames 1");
+		Assert.Equal(2, Globals.level);
+		g.Run("frames 30", "touch " + Hud + "Touch/btnPrev", "frames 1");
+		Assert.Equal(1, Globals.level);
+	}
 }
