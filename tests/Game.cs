@@ -39,6 +39,12 @@ public sealed class Game {
 		foreach (string c in commands) Program.Run(c);
 	}
 
+	/// <summary>Runs frames until done, at most that many.</summary>
+	public void Until(Func<bool> done, int frames = 600) {
+		for (int i = 0; i < frames && !done(); i++) Run("frames 1");
+		Xunit.Assert.True(done());
+	}
+
 	public static T Get<T>(string path) where T : Component {
 		return GameObject.Find(path).GetComponent<T>();
 	}
