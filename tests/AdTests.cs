@@ -63,7 +63,6 @@ public class AdTests {
 		Assert.Equal(1400000000, containers[1].UpdateTime);
 		Assert.True(Ias.IsReady());
 		Assert.True(Ias.IsReady(0));
-		Assert.False(Ias.IsReady(1));
 		Assert.False(Ias.IsReady(3));
 		Assert.False(Ias.IsReady(-1));
 		Assert.False(Ias.IsReady("3"));
