@@ -114,7 +114,6 @@ public static class Scenes {
 		IAS ias = At("IAS").AddComponent<IAS>();
 		Set(ias, "m_platform", MELRATEC.Enums.Store.GooglePlay);
 		Set(ias, "m_showDebugButtons", true);
-		Set(ias, "m_autoLoadAdvert", true);
 		ias.TimeOutForRetrievingAdInfoInSecond = 10;
 		ias.TimeOutForRetrievingImageInSecond = 10;
 		ias.AndroidPackageName = AndroidPackage;

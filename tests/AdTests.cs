@@ -22,15 +22,16 @@ public class AdTests {
 		g.Until(() => Ias.IsReady("1"));
 		g.Run("frames 1");
 		Assert.Contains(Host.DrawList, d => d.StartsWith("Button \"Ad\"") && d.EndsWith("square.png 300x250"));
-		Assert.Contains(Host.DrawList, d => d.StartsWith("Texture ") && d.Contains("300x250 at (x:0.00, y:0.00, width:300.00"));
-		g.Run("gui Ad", "frames 1", "gui Hide", "frames 2");
+		Assert.DoesNotContain(Host.DrawList, d => d.StartsWith("Texture "));
+		g.Run("gui Ad", "frames 1", "gui Show", "frames 2");
 		Assert.Contains("[url] https://play.google.com/store/apps/details?id=com.example.puzzle", g.Output);
+		Assert.Contains("[log] Ad shown", g.Output);
+		Assert.Contains(Host.DrawList, d => d.StartsWith("Texture ") && d.Contains("300x250 at (x:0.00, y:0.00, width:300.00"));
+		g.Run("gui Hide", "frames 2");
 		Assert.Contains("[log] Ad hidden", g.Output);
 		Assert.DoesNotContain(Host.DrawList, d => d.StartsWith("Texture "));
 		g.Run("gui Refresh", "frames 1");
 		g.Until(() => Ias.LoadedAdTexture.height == 50);
-		g.Run("gui Show", "frames 1");
-		Assert.Contains("[log] Ad shown", g.Output);
 
 		g.StartRace();
 		g.Run("frames 1");
