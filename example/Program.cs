@@ -37,10 +37,9 @@ public static class Program {
 		case "frames":
 			KeyCode[] keys = words.Skip(2).Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray();
 			for (int i = 0; i < int.Parse(words[1]) && !Host.QuitRequested; i++) {
-				Host.SetKeys(keys);
+				Host.SetKeys(keys, i == 0);
 				Host.Frame();
 			}
-			Host.SetKeys(new KeyCode[0]);
 			break;
 		case "click":
 			if (target == null) Host.Output("no active object " + path);

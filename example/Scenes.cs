@@ -388,10 +388,10 @@ public static class Scenes {
 		Draw(a + "InGame/Minimap/circle", "MinimapTrack");
 		for (int i = 1; i <= 4; i++) Draw(a + "InGame/Minimap/ai" + i, "Opponent");
 		gui._gps = gps;
-		gui._spdMeter = At(a + "InGame/Speedo/needle").AddComponent<spdMeter>();
 		cameraGuiAllign allign = At(a + "InGame/Speedo", 0, -100, 500).AddComponent<cameraGuiAllign>();
 		allign.doHorisontal = true;
 		allign.horisontal = 0.8f;
+		gui._spdMeter = At(a + "InGame/Speedo/needle").AddComponent<spdMeter>();
 		UIViewport view = At("MinimapCam").AddComponent<UIViewport>();
 		view.sourceCamera = At("_InGameGUI/Camera").GetComponent<Camera>();
 		view.topLeft = At(a + "InGame/Minimap/TL", -60, 60, 1).transform;
