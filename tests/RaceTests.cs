@@ -16,9 +16,13 @@ public class RaceTests {
 	[Fact]
 	public void AnyKeyEndsTheIntroAndTheRaceStartsAfterTheCountdown() {
 		Game g = new Game();
-		g.Run("frames 1", "click UIRoot/Camera/Anchor/Panel/choosing/btnStartRace", "frames 30");
+		g.Run("frames 1", "click UIRoot/Camera/Anchor/Panel/choosing/btnStartRace", "frames 60");
 		Assert.True(Globals.introCameraView);
+		Transform shaken = GameObject.Find("CameraRig/CameraObj").transform;
+		Assert.True(Vector3.Distance(new Vector3(0, 3, -8), shaken.localPosition) > 0.001f);
 		g.Run("frames 1 C", "frames 60");
+		Assert.Equal(Vector3.zero.ToString(), shaken.localPosition.ToString());
+		Assert.Contains("countdown (one shot) vol 0.70", Game.Get<AudioSource>("_InGameGUI").Sounding());
 		Assert.True(Game.Get<Animation>(Hud + "Countdown").isPlaying);
 		Assert.False(Globals.raceIsOn);
 		Assert.Equal("engineStart", Game.Get<AudioSource>("Opponent3").clip.name);
@@ -299,6 +303,17 @@ public class RaceTests {
 		g.Run("frames 1 Escape", "frames 1");
 		Assert.False(Game.Get<AudioSource>("PlayerCar").isPlaying);
 		g.Run("frames 1 Escape");
+		Player.addNitro(50);
+		g.Run("frames 30 UpArrow LeftControl");
+		AudioSource[] sources = GameObject.Find("PlayerCar/CarSounds").GetComponents<AudioSource>();
+		Assert.Equal("nitro", sources[2].clip.name);
+		Assert.True(sources[2].isPlaying);
+		Player.shootSmoke(Player.transform.position, 2);
+		Assert.Equal(2, Game.Get<ParticleSystem>("tireSmoke").particleCount);
+		Assert.Equal("skid", sources[1].clip.name);
+		g.Run("frames 1 UpArrow");
+		Assert.True(sources[1].isPlaying);
+		Assert.Contains("nitroStop (one shot) vol 1.00", sources[2].Sounding());
 		Globals.soundEnabled = false;
 		Player.startEngine();
 		Assert.False(Game.Get<AudioSource>("PlayerCar").isPlaying);
