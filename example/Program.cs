@@ -15,6 +15,8 @@ public static class Program {
 		using (AdFeedServer server = AdFeedServer.Start()) {
 			Scenes.Register(server.BaseUrl);
 			Host.Boot();
+			// As in the player, the first frame runs before any input is read.
+			Host.Frame();
 			string line;
 			while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
 				Run(line);
