@@ -19,6 +19,7 @@ public class CarRuleTests {
 		Game g = new Game();
 		g.StartRace();
 		MCar car = Car(0);
+		foreach (MCar ai in Globals._raceData.players.Skip(1)) ai.gameObject.SetActive(false);
 		g.Run("frames 6 LeftArrow");
 		Assert.Equal(-0.3f, car.steeringInput, 3);
 		g.Run("frames 3");
@@ -33,6 +34,9 @@ public class CarRuleTests {
 		Assert.Equal(-0.05f, car.motorInput, 3);
 		g.Run("frames 3");
 		Assert.Equal(0, car.motorInput);
+		g.Run("frames 90 DownArrow");
+		Assert.True(car.forwardSpeed < -1);
+		Assert.True(Game.Get<Light>("PlayerCar/Lights/LightsCar5/ReverseLightL").intensity > 0);
 	}
 
 	[Fact]

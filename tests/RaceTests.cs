@@ -218,6 +218,10 @@ public class RaceTests {
 		g.Run("frames 1");
 		Assert.False(Game.Get<Renderer>(Hud + "InGame/Minimap/ai4").enabled);
 		Assert.True(Game.Get<Renderer>(Hud + "InGame/Minimap/ai1").enabled);
+		Player.transform.eulerAngles = new Vector3(0, 90, 350);
+		g.Run("frames 1 UpArrow");
+		Assert.InRange(Mathf.DeltaAngle(0, GameObject.Find("_InGameGUI/Camera/Anchor").transform.localEulerAngles.z), -4, -0.5f);
+		Assert.Equal(180, GameObject.Find(Hud + "NitroFx/lines").transform.localEulerAngles.y, 1);
 		Material arrows = Game.Get<Renderer>("Track/Arrows").sharedMaterials[1];
 		Assert.Equal(1, arrows.GetTextureScale("_MainTex").x);
 		Assert.NotEqual(0, arrows.GetTextureOffset("_MainTex").x);
