@@ -10,9 +10,6 @@ namespace UnityEngine {
 		public float x, y;
 		public Vector2 (float x, float y) { this.x = x; this.y = y; }
 		public static float Distance (Vector2 a, Vector2 b) => Mathf.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y));
-		public static Vector2 operator + (Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
-		public static Vector2 operator - (Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-		public static Vector2 operator * (Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
 		public override string ToString () => Mathf.S("({0}, {1})", "F1", x, y);
 	}
 
@@ -24,9 +21,7 @@ namespace UnityEngine {
 		public static Vector3 up => new Vector3(0, 1, 0);
 		public static Vector3 down => new Vector3(0, -1, 0);
 		public static Vector3 forward => new Vector3(0, 0, 1);
-		public static Vector3 back => new Vector3(0, 0, -1);
 		public static Vector3 right => new Vector3(1, 0, 0);
-		public static Vector3 left => new Vector3(-1, 0, 0);
 		public float sqrMagnitude => x * x + y * y + z * z;
 		public float magnitude => Mathf.Sqrt(sqrMagnitude);
 		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
@@ -115,16 +110,13 @@ namespace UnityEngine {
 	}
 
 	public static class Mathf {
-		public const float PI = (float)Math.PI, Deg2Rad = PI / 180, Rad2Deg = 180 / PI, Epsilon = float.Epsilon, Infinity = float.PositiveInfinity;
+		public const float PI = (float)Math.PI, Deg2Rad = PI / 180, Rad2Deg = 180 / PI;
 		internal static string S (string pattern, string fmt, params float[] v) =>
 			string.Format(pattern, Array.ConvertAll(v, f => (object)f.ToString(fmt, CultureInfo.InvariantCulture)));
 		public static float Abs (float f) => Math.Abs(f);
 		public static float Sqrt (float f) => MathF.Sqrt(f);
-		public static float Sin (float f) => MathF.Sin(f);
-		public static float Cos (float f) => MathF.Cos(f);
 		public static float Tan (float f) => MathF.Tan(f);
 		public static float Atan2 (float y, float x) => MathF.Atan2(y, x);
-		public static float Acos (float f) => MathF.Acos(f);
 		public static float Pow (float f, float p) => MathF.Pow(f, p);
 		public static float Min (float a, float b) => a < b ? a : b;
 		public static float Max (float a, float b) => a > b ? a : b;
@@ -138,9 +130,7 @@ namespace UnityEngine {
 			return d > 180 ? d - 360 : d;
 		}
 		public static float LerpAngle (float a, float b, float t) => a + DeltaAngle(a, b) * Clamp01(t);
-		public static bool Approximately (float a, float b) => Math.Abs(b - a) < Max(1e-6f * Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8);
 		public static int FloorToInt (float f) => (int)Math.Floor(f);
-		public static int RoundToInt (float f) => (int)Math.Round(f);
 
 		// Critically damped spring, exp(-k) approximated by 1 / (1 + k + 0.48k^2 + 0.235k^3); no speed limit.
 		public static float SmoothDamp (float current, float target, ref float currentVelocity, float smoothTime) {
@@ -161,15 +151,9 @@ namespace UnityEngine {
 		public Color (float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public static Color red => new Color(1, 0, 0);
 		public static Color green => new Color(0, 1, 0);
-		public static Color blue => new Color(0, 0, 1);
 		public static Color white => new Color(1, 1, 1);
-		public static Color black => new Color(0, 0, 0);
 		public static Color yellow => new Color(1, 0.92f, 0.016f);
-		public static Color gray => new Color(0.5f, 0.5f, 0.5f);
-		public static Color clear => new Color(0, 0, 0, 0);
 		public static Color operator + (Color p, Color q) => new Color(p.r + q.r, p.g + q.g, p.b + q.b, p.a + q.a);
-		public static Color operator - (Color p, Color q) => new Color(p.r - q.r, p.g - q.g, p.b - q.b, p.a - q.a);
-		public static Color operator * (Color p, float d) => new Color(p.r * d, p.g * d, p.b * d, p.a * d);
 		public override string ToString () => Mathf.S("RGBA({0}, {1}, {2}, {3})", "F3", r, g, b, a);
 	}
 
@@ -179,10 +163,6 @@ namespace UnityEngine {
 		public float y { get; set; }
 		public float width { get; set; }
 		public float height { get; set; }
-		public float xMin => x;
-		public float yMin => y;
-		public float xMax => x + width;
-		public float yMax => y + height;
 		public static bool operator == (Rect a, Rect b) => a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height;
 		public static bool operator != (Rect a, Rect b) => !(a == b);
 		public override bool Equals (object o) => o is Rect && this == (Rect)o;
@@ -206,7 +186,6 @@ namespace UnityEngine {
 		public Vector3 max { get { return center + extents; } set { SetMinMax(min, value); } }
 		void SetMinMax (Vector3 lo, Vector3 hi) { extents = (hi - lo) * 0.5f; center = lo + extents; }
 		public void Encapsulate (Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-		public void Encapsulate (Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
 		public bool Contains (Vector3 p) => Overlap(p, p);
 		public bool Intersects (Bounds b) => Overlap(b.min, b.max);
 		bool Overlap (Vector3 lo, Vector3 hi) {
@@ -239,7 +218,6 @@ namespace UnityEngine {
 
 	public struct Plane {
 		public Plane (Vector3 inNormal, Vector3 inPoint) { normal = inNormal.normalized; distance = -Vector3.Dot(normal, inPoint); }
-		public Plane (Vector3 inNormal, float d) { normal = inNormal.normalized; distance = d; }
 		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public float GetDistanceToPoint (Vector3 p) => Vector3.Dot(normal, p) + distance;
@@ -272,7 +250,6 @@ namespace UnityEngine {
 
 	public static class Random {
 		static System.Random rng = new System.Random();
-		public static int seed { set { rng = new System.Random(value); } }
 		public static float value => (float)(rng.Next(16777217) / 16777216.0); // [0, 1] inclusive
 		public static float Range (float min, float max) => min + (max - min) * value;
 		public static int Range (int min, int max) => max <= min ? min : rng.Next(min, max);

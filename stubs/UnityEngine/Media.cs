@@ -134,7 +134,6 @@ namespace UnityEngine {
 
 		public Material material {
 			get { return _materials.Length > 0 ? _materials[0] : null; }
-			set { materials = new[] { value }; }
 		}
 
 		public Material[] materials {
@@ -188,7 +187,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+	public enum AudioRolloffMode { Logarithmic, Custom }
 
 	public class AudioSource : Component {
 		class Playing {

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine {
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum ForceMode { Force, Acceleration }
 
 	public class Collider : Component {
 		public bool isTrigger;
@@ -41,8 +41,6 @@ namespace UnityEngine {
 
 		public float mass = 1;
 		public float drag;
-		public float angularDrag = 0.05f;
-		public bool useGravity = true;
 		public bool isKinematic;
 		public Vector3 velocity;
 		public Vector3 angularVelocity;
@@ -57,8 +55,7 @@ namespace UnityEngine {
 		}
 
 		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode) {
-			Vector3 acc = mode == ForceMode.Acceleration || mode == ForceMode.VelocityChange ? force : force / mass;
-			if (mode == ForceMode.Impulse || mode == ForceMode.VelocityChange) acc = acc / Time.fixedDeltaTime;
+			Vector3 acc = mode == ForceMode.Acceleration ? force : force / mass;
 			linearAcc += acc;
 			// The angular part divides the torque by the box's inertia, which is taken per unit
 			// mass from the size of the colliders the body carries.
@@ -81,10 +78,10 @@ namespace UnityEngine {
 
 		internal void Integrate(float dt) {
 			if (!isKinematic) {
-				velocity += (linearAcc + (useGravity ? Physics.gravity : Vector3.zero)) * dt;
+				velocity += (linearAcc + Physics.gravity) * dt;
 				angularVelocity += angularAcc * dt;
 				velocity = velocity * Mathf.Max(0, 1 - drag * dt);
-				angularVelocity = angularVelocity * Mathf.Max(0, 1 - angularDrag * dt);
+				angularVelocity = angularVelocity * Mathf.Max(0, 1 - 0.05f * dt);
 				if (angularVelocity.magnitude > 7) angularVelocity = angularVelocity.normalized * 7;
 				Vector3 com = worldCenterOfMass;
 				Quaternion turn = Quaternion.AngleAxis(angularVelocity.magnitude * dt * Mathf.Rad2Deg, angularVelocity);
@@ -117,7 +114,6 @@ namespace UnityEngine {
 
 	public class Collision {
 		public Rigidbody rigidbody { get; internal set; }
-		public Collider collider { get; internal set; }
 		public ContactPoint[] contacts { get; internal set; }
 		public Vector3 impactForceSum { get; internal set; }
 	}
@@ -241,9 +237,9 @@ namespace UnityEngine {
 			}
 			Vector3 point = (overlapMin + overlapMax) / 2;
 			string message = wasTouching ? "OnCollisionStay" : "OnCollisionEnter";
-			Message(ra.gameObject, message, new Collision { rigidbody = rb, collider = b, impactForceSum = n * impulse,
+			Message(ra.gameObject, message, new Collision { rigidbody = rb, impactForceSum = n * impulse,
 				contacts = new[] { new ContactPoint { point = point, normal = n } } });
-			Message(rb ? rb.gameObject : b.gameObject, message, new Collision { rigidbody = ra, collider = a, impactForceSum = -n * impulse,
+			Message(rb ? rb.gameObject : b.gameObject, message, new Collision { rigidbody = ra, impactForceSum = -n * impulse,
 				contacts = new[] { new ContactPoint { point = point, normal = -n } } });
 			return true;
 		}

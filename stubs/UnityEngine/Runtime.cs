@@ -12,14 +12,14 @@ using System.Threading.Tasks;
 
 namespace UnityEngine {
 	public enum KeyCode {
-		None, B, C, M, P, R, BackQuote, Escape, LeftControl, UpArrow, DownArrow, LeftArrow, RightArrow, Mouse0, Mouse1
+		None, B, C, M, P, R, BackQuote, Escape, LeftControl, UpArrow, DownArrow, LeftArrow, RightArrow, Mouse0
 	}
 
-	public enum LogType { Error, Assert, Warning, Log, Exception }
+	public enum LogType { Error, Warning, Log, Exception }
 
 	public enum RuntimePlatform { WindowsPlayer, WindowsEditor, OSXEditor, WindowsWebPlayer, OSXWebPlayer, Android, IPhonePlayer }
 
-	public enum TextAnchor { UpperLeft, MiddleCenter, LowerRight }
+	public enum TextAnchor { UpperLeft, LowerRight }
 
 	public static class Time {
 		public static float fixedDeltaTime = 0.02f;
