@@ -247,9 +247,10 @@ namespace UnityEngine {
 	public class Animation : Component {
 		public bool isPlaying { get; private set; }
 
+		/// <summary>Plays unless the object is inactive, where nothing can play.</summary>
 		public bool Play() {
-			isPlaying = true;
-			return true;
+			isPlaying = gameObject.activeInHierarchy;
+			return isPlaying;
 		}
 
 		public void Stop() {
