@@ -67,12 +67,19 @@ namespace UnityEngine {
 				torque.z * 12 / Mathf.Max(s.x * s.x + s.y * s.y, 1)));
 		}
 
+		Vector3? boxSize;
+
+		/// <summary>The size of the body's solid boxes, worked out once a step (the wheels ask for it
+		/// with every force they add).</summary>
 		Vector3 size {
 			get {
-				Vector3 s = Vector3.zero;
-				foreach (BoxCollider c in GetComponentsInChildren(typeof(BoxCollider)))
-					if (!c.isTrigger) s = Vector3.Max(s, Vector3.Scale(c.size, c.transform.lossyScale));
-				return s;
+				if (boxSize == null) {
+					Vector3 s = Vector3.zero;
+					foreach (BoxCollider c in GetComponentsInChildren(typeof(BoxCollider)))
+						if (!c.isTrigger) s = Vector3.Max(s, Vector3.Scale(c.size, c.transform.lossyScale));
+					boxSize = s;
+				}
+				return boxSize.Value;
 			}
 		}
 
@@ -89,6 +96,7 @@ namespace UnityEngine {
 				transform.position = com + velocity * dt + turn * (transform.position - com);
 			}
 			linearAcc = angularAcc = Vector3.zero;
+			boxSize = null;
 		}
 
 		public override string ToString() {
