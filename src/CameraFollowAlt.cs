@@ -131,7 +131,7 @@ public class CameraFollowAlt : MonoBehaviour {
 			
 			if (Input.GetKeyDown(KeyCode.M))
 			{
-				if (Time.timeScale == 1) Time.timeScale = 0.1f; else Time.timeScale = 1;
+				Globals.slomo = !Globals.slomo;
 			}
 			
 			float wantedRotationAngle 	= target.eulerAngles.y;

@@ -1,7 +1,14 @@
 using UnityEngine;
 
 public class DarkMatter : MonoBehaviour {
+	private static bool instanceFound = false;
+
 	void Awake() {
-		DontDestroyOnLoad(gameObject);
+		if(instanceFound == true) {
+			Destroy(gameObject);
+		} else {
+			instanceFound = true;
+			DontDestroyOnLoad(gameObject);
+		}
 	}
 }

@@ -61,8 +61,10 @@ public static class Globals {
 		ispaused = false;
 			
 		// slow motion fix
-		if (forceUnpause)
+		if (forceUnpause) {
 			Time.timeScale = 1;
+			slomo = false;
+		}
 	}
 		
 	public static bool paused()

@@ -219,7 +219,7 @@ public class RaceData : MonoBehaviour {
             int pos = 1;
             for (int j = 0; j < players.Length; j++)
             {
-                if (players[i].GetComponent<PlayerData>().destination < players[j].GetComponent<PlayerData>().destination)
+                if ((players[i].dead && !players[j].dead) || (players[i].dead == players[j].dead && players[i].GetComponent<PlayerData>().destination < players[j].GetComponent<PlayerData>().destination))
                 {
                     pos++;
                 }

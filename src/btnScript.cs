@@ -24,6 +24,7 @@ public class btnScript : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
+        if (clickAction == "soundToggle") switchState = Globals.soundEnabled;
         showText();
     }
     

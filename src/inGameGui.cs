@@ -173,6 +173,7 @@ public class inGameGui : MonoBehaviour {
 			if(Globals.level < 9) {
 				UniversalInput.SkipKey = false;
 				Globals.level++;	
+				Globals.unpause(true);
 				Application.LoadLevel("LoadingScreen");
 			}
 				
@@ -182,6 +183,7 @@ public class inGameGui : MonoBehaviour {
 			if(Globals.level > 1) {
 				UniversalInput.PrevKey = false;
 				Globals.level--;
+				Globals.unpause(true);
 				Application.LoadLevel("LoadingScreen");
 			}
 		}

@@ -22,5 +22,7 @@ public class ConsoleTests {
 		g.Run("gui Close", "frames 2");
 		Assert.Contains("Button \"Open\"", Host.DrawList);
 		Assert.DoesNotContain(Host.DrawList, d => d.StartsWith("Window"));
+		g.Run("click Menus/restart OnMouseDown", "frames 2");
+		Assert.Single(Host.DrawList, d => d == "Button \"Open\"");
 	}
 }

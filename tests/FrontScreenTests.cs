@@ -101,7 +101,9 @@ public class FrontScreenTests {
 		foreach (string action in new[] { "gotoPickScreen", "restart", "backToMain" })
 			g.Run("frames 1", "click Menus/" + action + " OnMouseDown", "frames 1");
 		Assert.Equal(4, g.Output.Count(l => l == "[level] FrontScreen3D (0)"));
-		g.Run("frames 1", "click Menus/nextrace OnMouseDown", "frames 30");
+		g.Run("frames 1");
+		Assert.Equal("Sound: Off", Game.Get<TextMesh>("Menus/soundToggle").text);
+		g.Run("click Menus/nextrace OnMouseDown", "frames 30");
 		Assert.Equal(2, Globals.level);
 		Assert.Equal(3, Application.loadedLevel);
 

@@ -255,10 +255,13 @@ public class RaceTests {
 		Assert.False(Globals.soundEnabled);
 		g.Run("click " + Hud + "PauseMenu/btnWalkthrough");
 		Assert.Contains("[url] http://youtu.be/BSlb1rkoa04", g.Output);
+		g.Run("frames 1 Escape", "frames 30", "frames 1 RightArrow", "frames 30");
+		Assert.Equal(3, Application.loadedLevel);
+		Assert.Equal(1, Time.timeScale);
 		int shown = g.Output.Count(l => l.Contains("OnPresentScreenInterstitial"));
 		g.Run("click " + Hud + "PauseMenu/btnRestart", "frames 1");
 		Assert.Equal(shown + 1, g.Output.Count(l => l.Contains("OnPresentScreenInterstitial")));
-		g.Run("frames 1 LeftArrow", "frames 1 RightArrow", "frames 1");
+		g.Run("frames 1 LeftArrow", "frames 30", "frames 1 RightArrow", "frames 1");
 		Assert.Equal(2, Globals.level);
 		g.Run("frames 30", "click " + Hud + "EndRacePanel/btnNext", "frames 30");
 		Assert.Equal(3, Globals.level);
@@ -279,9 +282,10 @@ public class RaceTests {
 		Assert.Equal(Player.transform.eulerAngles.y, rig.eulerAngles.y, 1);
 		g.Run("frames 1 C");
 		Assert.True(rig.position.y > 20);
-		g.Run("frames 1 C", "frames 1 M");
+		g.Run("frames 1 C", "frames 1 M", "frames 30");
 		Assert.Equal(0.1f, Time.timeScale);
-		g.Run("frames 1 M");
+		g.Run("frames 1 M", "frames 1");
+		Assert.Equal(1, Time.timeScale);
 		Player.addNitro(100);
 		g.Run("frames 60 UpArrow LeftControl");
 		Assert.True(Game.Get<Camera>("CameraRig/CameraObj").fieldOfView > 61);

@@ -62,5 +62,8 @@ public class TrackRuleTests {
 		Assert.Equal(new[] { 2, 3, 4, 1, 5 }, Race.positions);
 		Assert.Equal("2", Game.Text("_InGameGUI/Camera/Anchor/InGame/Place/lblPos"));
 		Assert.Equal("nd", Game.Text("_InGameGUI/Camera/Anchor/InGame/Place/lblPosSuf"));
+		Race.players[3].dead = true;
+		g.Run("frames 2");
+		Assert.Equal(new[] { 1, 2, 3, 5, 4 }, Race.positions);
 	}
 }
