@@ -19,7 +19,11 @@ public static class Program {
 			Host.Frame();
 			string line;
 			while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
-				Run(line);
+				try {
+					Run(line);
+				} catch (Exception e) {
+					Host.Output("bad command \"" + line + "\": " + e.Message);
+				}
 		}
 	}
 

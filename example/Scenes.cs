@@ -177,7 +177,6 @@ public static class Scenes {
 		}
 		At("Menus/quitGame").AddComponent<DisableStuffForWeb>();
 		At("ClickFx").AddComponent<Click>().m_effect = At("ClickFx/Effect");
-		At("ClickFx/Effect").SetActive(false);
 		At("EditorGuides").AddComponent<PlaybackWindowSizer>();
 	}
 
@@ -340,7 +339,10 @@ public static class Scenes {
 		gui.sndLooser = Clip("looser", 2);
 		gui.sndPickupNitro = Clip("pickupNitro", 0.6f);
 		gui.sndPickupRepair = Clip("pickupRepair", 0.6f);
-		At("_InGameGUI/Camera").AddComponent<Camera>().orthographic = true;
+		Camera guiCam = At("_InGameGUI/Camera").AddComponent<Camera>();
+		guiCam.orthographic = true;
+		// NGUI's UIRoot: one unit a pixel.
+		guiCam.orthographicSize = Screen.height / 2f;
 		string a = "_InGameGUI/Camera/Anchor/";
 		gui.predRaceHolder = gui._predraceScreen = At(a + "PredRace").transform;
 		Label(a + "PredRace/RaceInfo", "");

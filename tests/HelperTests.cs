@@ -8,7 +8,7 @@ public class HelperTests {
 		Game g = new Game();
 		g.StartRace();
 		Camera map = Game.Get<Camera>("MinimapCam");
-		Assert.NotEqual(new Rect(0, 0, 1, 1), map.rect);
+		Assert.True(map.rect.x > 0 && map.rect.y > 0 && map.rect.x + map.rect.width < 1 && map.rect.y + map.rect.height < 1);
 		Assert.Equal(map.rect.height, map.orthographicSize, 4);
 		Transform speedo = GameObject.Find("_InGameGUI/Camera/Anchor/InGame/Speedo").transform;
 		Assert.Equal(Mathf.Tan(15 * Mathf.Deg2Rad) * 500 * 1024 / 768 * 0.8f, speedo.localPosition.x, 2);
@@ -23,7 +23,7 @@ public class HelperTests {
 		g.Run("frames 1 Mouse0");
 		Assert.DoesNotContain(Host.Objects, o => o.name == "Effect(Clone)");
 		g.Run("frames 1");
-		Assert.Single(Host.Objects, o => o.name == "Effect(Clone)");
+		Assert.Single(Host.Objects, o => o.name == "Effect(Clone)" && o.activeInHierarchy);
 		g.Run("click UIRoot/Camera/Anchor/Panel/choosing/btnStartRace", "frames 30");
 		Assert.NotNull(GameObject.Find("DarkMatter/Console"));
 		Assert.NotNull(GameObject.Find("IAS"));

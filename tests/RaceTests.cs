@@ -334,7 +334,8 @@ public class RaceTests {
 	[Fact]
 	public void TouchButtonsDriveOnAndroidAndWorkTheMenu() {
 		Game g = new Game(RuntimePlatform.Android);
-		g.StartRace();
+		g.Run("frames 1", "click UIRoot/Camera/Anchor/Panel/choosing/btnStartRace", "frames 30", "frames 1 Mouse0", "frames 240");
+		Assert.True(Globals.raceIsOn);
 		Assert.Equal(72, Game.Get<TouchScript.TouchManager>("TouchScript").LiveDPI);
 		g.Run("touch " + Hud + "Touch/btnUp", "touch " + Hud + "Touch/btnLeft", "frames 60");
 		Assert.Equal(1, Player.motorInput);
