@@ -62,13 +62,16 @@ public class CarCrashSnd : MonoBehaviour {
 
 		if (_car) {
 			if (_car.nitroUsing > 0) {
-				if (!AS_nitro.isPlaying)
+				if ((!AS_nitro.isPlaying || AS_nitro.clip == nitroStop) && Globals.soundEnabled) {
+					AS_nitro.clip = nitroSnd;
 					AS_nitro.Play();
+				}
 			}
 			else {
 				if (AS_nitro.isPlaying && AS_nitro.clip != nitroStop) {
 					AS_nitro.Stop();
-					AS_nitro.PlayOneShot(nitroStop);
+					AS_nitro.clip = nitroStop;
+					AS_nitro.Play();
 				}
 			}
 		}
@@ -113,6 +116,7 @@ public class CarCrashSnd : MonoBehaviour {
 
 	public void playNitroEmpty()
 	{
-		AS_nitro.PlayOneShot(nitroStop);
+		if (Globals.soundEnabled)
+			AS_nitro.PlayOneShot(nitroStop);
 	}
 }

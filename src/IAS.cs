@@ -34,7 +34,7 @@ public class IAS :MonoBehaviour {
 
 	private const float REFRESH_RATE = 1800;  // 30 * 60 seconds
 
-	private bool m_ready;   // Ad info received
+	private bool m_ready;   // Ad info request answered, received or failed
 	private bool m_show;   // Ad is shown on screen
 	private bool m_advertLoaded;  // whether pre-load ad is loaded
 	private AdSize m_lastAdSizeRequested;
@@ -181,8 +181,10 @@ public class IAS :MonoBehaviour {
 
 	private IEnumerator GetString (FileExtension feedFormat, AdSize adSize, bool isHD = false)
 	{
-		if(adSize == AdSize.None)
+		if(adSize == AdSize.None) {
+			m_ready = true;
 			yield break;
+		}
 
 		m_ready = false;
 		WWW request = new WWW (GetUrl (feedFormat, adSize, isHD));
@@ -192,16 +194,23 @@ public class IAS :MonoBehaviour {
 		while (!request.isDone && Time.time - m_lastRequestTime < m_timeOutForRetrievingAdInfoInSecond)
 			yield return null;
 
+		bool received = false;
 		if (request.isDone && request.error == null) {
-			var resultDictionary = ((string)request.text).dictionaryFromJson ();
-			m_textures.Clear ();
-			m_slots.Clear ();
-			m_containers.Clear ();
-			PopulateContainerList (resultDictionary);
-			PopulateSlotList (resultDictionary);
-			m_ready = true;
-			m_lastAdSizeRequested = adSize;
+			try {
+				var resultDictionary = ((string)request.text).dictionaryFromJson ();
+				m_textures.Clear ();
+				m_slots.Clear ();
+				m_containers.Clear ();
+				PopulateContainerList (resultDictionary);
+				PopulateSlotList (resultDictionary);
+				m_lastAdSizeRequested = adSize;
+				received = true;
+			} catch (Exception) {
+			}
 		}
+		if (!received && onAdFailedToLoad != null)
+			onAdFailedToLoad (this, null);
+		m_ready = true;
 	}
 
 	// Use this for initialization
@@ -360,8 +369,7 @@ public class IAS :MonoBehaviour {
 			return false;
 		
 		return m_textures != null
-			&& index < m_textures.Count
-			&& m_textures.ElementAt (index).Key != null;
+			&& m_textures.ContainsKey (m_slots[index].SlotId);
 	}
 
 	public bool IsReady (string advertReference)

@@ -32,7 +32,8 @@ public class LensFlareLight : MonoBehaviour {
 		_light = transform.GetComponent<Light>();
 		sph = transform.FindChild("Sphere");
 		
-		sph.gameObject.SetActive(false);
+		if (sph)
+			sph.gameObject.SetActive(false);
 	 
 		if (_light)
 			maxLightInt = _light.intensity;

@@ -1201,10 +1201,10 @@ public class MCar : MonoBehaviour {
 	{
 		Gizmos.color=Color.red;
 		if (d1>0)
-			Gizmos.DrawLine (transform.position+transform.right*1 + transform.up*0.5f + transform.forward*2,transform.position+transform.right*1 + transform.up*0.5f + transform.forward*d1);
+			Gizmos.DrawLine (transform.position+transform.right*1 + transform.up*0.5f + transform.forward*2,transform.position+transform.right*1 + transform.up*0.5f + transform.forward*(2+d1));
 		
 		if (d2>0)
-			Gizmos.DrawLine (transform.position-transform.right*1 + transform.up*0.5f + transform.forward*2,transform.position-transform.right*1 + transform.up*0.5f + transform.forward*d2);
+			Gizmos.DrawLine (transform.position-transform.right*1 + transform.up*0.5f + transform.forward*2,transform.position-transform.right*1 + transform.up*0.5f + transform.forward*(2+d2));
 	}
 	
 	private Transform _nitroFlame1;

@@ -130,7 +130,7 @@ public class MWheel : MonoBehaviour
 		graphic.position = gPos;
 		graphic.transform.Rotate(360 * (speed / wheelCircumference) * Time.fixedDeltaTime,0,0);
 
-		if(Mathf.Abs(sideSlip) > 2.5f || forwardSlip > 1.5f)
+		if((Mathf.Abs(sideSlip) > 2.5f || forwardSlip > 1.5f) && isGrounded())
 			car.shootSmoke(hit.point,1);
 	}
 

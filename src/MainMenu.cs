@@ -16,7 +16,7 @@ public class MainMenu : MonoBehaviour
 	{
 		if(animating){
 			cAnim += Time.deltaTime;
-			if(cAnim > 1.6f && cAnim < 1.8f)
+			if(cAnim > 1.6f)
 			{
 				ani.Stop();
 				animating = false;

@@ -206,7 +206,7 @@ public class RaceData : MonoBehaviour {
             }
             if (angC > 180)
             {
-                angC = 360 - angC;
+                angC -= 360;
             }
             waypoints[i].GetComponent<Waypoint>().setNextDir(angC);
         }
@@ -220,6 +220,10 @@ public class RaceData : MonoBehaviour {
             for (int j = 0; j < players.Length; j++)
             {
                 if ((players[i].dead && !players[j].dead) || (players[i].dead == players[j].dead && players[i].GetComponent<PlayerData>().destination < players[j].GetComponent<PlayerData>().destination))
+                {
+                    pos++;
+                }
+                else if (j < i && players[i].dead == players[j].dead && players[i].GetComponent<PlayerData>().destination == players[j].GetComponent<PlayerData>().destination)
                 {
                     pos++;
                 }

@@ -230,7 +230,7 @@ public class inGameGui : MonoBehaviour {
 		timeScl = (timeScl > 100) ? 100 : timeScl;
 		
 		Time.timeScale = timeScl;
-		Pause = paused;
+		Pause = Globals.paused ();
 		
 		_lblPosTotal.text = "/" + Globals.numberOfPlayers.ToString();
 		

@@ -77,6 +77,13 @@ public class AdTests {
 		Ias.StartCoroutine(Ias.GetAdvert(7, AdSize.Square));
 		g.Run("frames 5");
 		Assert.Equal("1", Ias.LoadedAdInfo.SlotId);
+		Ias.StartCoroutine(Ias.GetAdvert("3", AdSize.Square));
+		g.Until(() => Ias.IsReady("3"));
+		Assert.False(Ias.IsReady(1));
+
+		typeof(IAS).GetField("m_baseUrl", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Ias, Game.Field(Ias, "m_baseUrl") + "none/");
+		Ias.StartCoroutine(Ias.GetAdvert("3", AdSize.Banner));
+		g.Until(() => g.Output.Contains("[log] Ad failed to load"));
 	}
 
 	[Fact]

@@ -321,7 +321,7 @@ public class RaceTests {
 		Assert.Equal("skid", sources[1].clip.name);
 		g.Run("frames 1 UpArrow");
 		Assert.True(sources[1].isPlaying);
-		Assert.Contains("nitroStop (one shot) vol 1.00", sources[2].Sounding());
+		Assert.Contains("nitroStop vol 0.30", sources[2].Sounding());
 		Globals.soundEnabled = false;
 		Player.startEngine();
 		Assert.False(Game.Get<AudioSource>("PlayerCar").isPlaying);

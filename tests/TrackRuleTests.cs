@@ -25,6 +25,7 @@ public class TrackRuleTests {
 		g.StartRace("frames 1 RightArrow", "frames 1 RightArrow");
 		Assert.Equal(new[] { "WP0", "WP7", "WP6", "WP5", "WP4", "WP3", "WP2", "WP1" }, Race.waypoints.Select(w => w.gameObject.name));
 		Assert.Equal(90, Race.waypoints[0].eulerAngles.y, 2);
+		Assert.Equal(new float[] { 0, -90, 0, -90, 0, -90, 0, -90 }, Race.waypoints.Select(w => (float)System.Math.Round(w.GetComponent<Waypoint>().nextDir)));
 		g.Run("frames 120 UpArrow");
 		Assert.True(Race.players[0].transform.position.x < -5);
 	}

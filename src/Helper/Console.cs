@@ -80,7 +80,7 @@ namespace Helper {
 				if( message1.LogType != message2.LogType )
 					return false;
 
-				if( message1.StackTrace == message2.StackTrace )
+				if( message1.StackTrace == message2.StackTrace && message1.Message == message2.Message )
 					return true;
 
 				return false;
