@@ -4,12 +4,12 @@ public class AdjustDPI : MonoBehaviour
 {
     void Awake()
     {
-        TouchScript.TouchManager t = GetComponent<TouchScript.TouchManager>();
-        if (t == null)
+        TouchScript.TouchManager touchManager = GetComponent<TouchScript.TouchManager>();
+        if (touchManager == null)
         {
             Debug.Log("TouchManager could not be found");
             return;
         }
-        GetComponent<TouchScript.TouchManager>().LiveDPI = Screen.dpi == 0 ? 72 : Screen.dpi;
+        touchManager.LiveDPI = Screen.dpi == 0 ? 72 : Screen.dpi;
     }
 }

@@ -71,11 +71,8 @@ public class BikeSelectionRoom : MonoBehaviour {
 			// Exactly one of LightsCar1 to LightsCar5 stays active, the one at chosenModel; a
 			// chosenModel of 5 or more leaves all five off.
 			for (int i = 0; i < 5; i ++){ 
-				bool t = false;
-				if (i==Globals.chosenModel) t = true;
-					
-					string lightName = "LightsCar" + (i+1).ToString ();
-				carlights.FindChild (lightName).gameObject.SetActive(t);
+				string lightName = "LightsCar" + (i+1).ToString ();
+				carlights.FindChild (lightName).gameObject.SetActive(i == Globals.chosenModel);
 			}
 		}
 	}

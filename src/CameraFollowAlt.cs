@@ -120,8 +120,7 @@ public class CameraFollowAlt : MonoBehaviour {
 		}
 		else if (cameraView == camType.Behind)
 		{
-			bool finalCAM = false;
-			if (Globals.playerFinished || _car.dead) finalCAM = true;
+			bool finalCAM = Globals.playerFinished || _car.dead;
 			
 			// Speed adds up to 1.5 units of distance at hiSpeed; negative speed pulls the camera
 			// closer.

@@ -27,7 +27,7 @@ public class CarWinScreen : MonoBehaviour {
 		transform.FindChild("CarGraphics").renderer.materials = m;
 		
 		// set lights
-		Transform t = transform.FindChild ("Lights").transform.FindChild("LightsCar"+(lightsPres+1).ToString());
+		Transform t = transform.FindChild ("Lights").FindChild("LightsCar"+(lightsPres+1).ToString());
 		t.gameObject.SetActive(true);
 				
 		Transform obj = t.FindChild("StopLightL");

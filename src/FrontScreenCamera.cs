@@ -5,7 +5,7 @@ public class FrontScreenCamera : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		
-		Globals.mainCamera = transform.FindChild("Main Camera").transform;
+		Globals.mainCamera = transform.FindChild("Main Camera");
 		
 	}
 	

@@ -103,8 +103,8 @@ public static class Globals {
 		// a race shows the end race panel instead of a message
 		if (raceData.raceType == RaceData.RaceType.Race)
 		{	
-			igGUI.transform.Find("Camera/Anchor/InGame").transform.localPosition = new Vector3(0,0,-1);
-			igGUI.transform.Find("Camera/Anchor/EndRacePanel").transform.localPosition = new Vector3(200,150,1026);
+			igGUI.transform.Find("Camera/Anchor/InGame").localPosition = new Vector3(0,0,-1);
+			igGUI.transform.Find("Camera/Anchor/EndRacePanel").localPosition = new Vector3(200,150,1026);
 			
 			return;
 		}

@@ -43,10 +43,10 @@ public class HandHoldCameraFX : MonoBehaviour {
 		if (isEnabled)
 		{
 			Quaternion newDrunk = transform.rotation;
-	        newDrunk.x = Mathf.SmoothDampAngle( (newDrunk.x), (desiredDrunkRot.x), ref xDrunkVel, angSmooth );
-	        newDrunk.y = Mathf.SmoothDampAngle( (newDrunk.y), (desiredDrunkRot.y), ref yDrunkVel, angSmooth );
-	        newDrunk.z = Mathf.SmoothDampAngle( (newDrunk.z), (desiredDrunkRot.z), ref zDrunkVel, angSmooth );
-	        newDrunk.w = Mathf.SmoothDampAngle ( (newDrunk.w), (desiredDrunkRot.w), ref wDrunkVel, angSmooth );
+	        newDrunk.x = Mathf.SmoothDampAngle( newDrunk.x, desiredDrunkRot.x, ref xDrunkVel, angSmooth );
+	        newDrunk.y = Mathf.SmoothDampAngle( newDrunk.y, desiredDrunkRot.y, ref yDrunkVel, angSmooth );
+	        newDrunk.z = Mathf.SmoothDampAngle( newDrunk.z, desiredDrunkRot.z, ref zDrunkVel, angSmooth );
+	        newDrunk.w = Mathf.SmoothDampAngle( newDrunk.w, desiredDrunkRot.w, ref wDrunkVel, angSmooth );
 	        transform.rotation = newDrunk;
 		
 			// force switch when close enough
@@ -56,9 +56,9 @@ public class HandHoldCameraFX : MonoBehaviour {
 						
 						
 			Vector3 newPos = transform.localPosition;
-	        newPos.x = Mathf.SmoothDamp( (newPos.x), (desiredPos.x), ref xPosVel, posSmooth);
-	        newPos.y = Mathf.SmoothDamp( (newPos.y), (desiredPos.y), ref yPosVel, posSmooth );
-	        newPos.z = Mathf.SmoothDamp( (newPos.z), (desiredPos.z), ref zPosVel, posSmooth );
+	        newPos.x = Mathf.SmoothDamp( newPos.x, desiredPos.x, ref xPosVel, posSmooth);
+	        newPos.y = Mathf.SmoothDamp( newPos.y, desiredPos.y, ref yPosVel, posSmooth );
+	        newPos.z = Mathf.SmoothDamp( newPos.z, desiredPos.z, ref zPosVel, posSmooth );
 	        transform.localPosition = newPos;
 			
 			// calc new if close to desired one

@@ -197,7 +197,7 @@ public class IAS :MonoBehaviour {
 		bool received = false;
 		if (request.isDone && request.error == null) {
 			try {
-				var resultDictionary = ((string)request.text).dictionaryFromJson ();
+				var resultDictionary = request.text.dictionaryFromJson ();
 				m_textures.Clear ();
 				m_slots.Clear ();
 				m_containers.Clear ();

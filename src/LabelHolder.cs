@@ -29,8 +29,7 @@ public class LabelHolder : MonoBehaviour {
 	
 	public void CleanTranslations()
 	{
-		bool flag = true;
-		Labels = Labels.Where(t => t.Active == flag).ToList();
+		Labels = Labels.Where(t => t.Active).ToList();
 	}
 	
 	public void TranslateLabel (LabelTranslationDetails label)

@@ -49,7 +49,7 @@ public class LensFlareLight : MonoBehaviour {
 	{
 		if (_flare)
 		{
-			_flare.transform.LookAt(Globals.mainCamera);
+			_flare.LookAt(Globals.mainCamera);
 			
 			float dot = Vector3.Dot(Globals.mainCamera.forward, -transform.forward);
 			

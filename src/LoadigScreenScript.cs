@@ -89,7 +89,7 @@ public class LoadigScreenScript : MonoBehaviour {
 	
 			// set LabelInfo
 			GameObject.Find("UICam/Camera/Anchor/PredRace/RaceInfo").
-				transform.GetComponent<UILabel>().text = Globals.raceInfo;
+				GetComponent<UILabel>().text = Globals.raceInfo;
 			
 			// because loading is too fast
 			StartCoroutine("StartLoadingLevel");

@@ -130,10 +130,10 @@ public class MCar : MonoBehaviour {
 	public void Awake(){
 		currentColorAlpha=colorAlpha;
 		
-		scriptWheelFL = (MWheel)wheelFL.GetComponent(typeof(MWheel));
-		scriptWheelFR = (MWheel)wheelFR.GetComponent(typeof(MWheel));
-		scriptWheelRL = (MWheel)wheelRL.GetComponent(typeof(MWheel));
-		scriptWheelRR = (MWheel)wheelRR.GetComponent(typeof(MWheel));
+		scriptWheelFL = wheelFL.GetComponent<MWheel>();
+		scriptWheelFR = wheelFR.GetComponent<MWheel>();
+		scriptWheelRL = wheelRL.GetComponent<MWheel>();
+		scriptWheelRR = wheelRR.GetComponent<MWheel>();
 		scriptWheelFL.car = this;
 		scriptWheelFR.car = this;
 		scriptWheelRL.car = this;
@@ -208,8 +208,8 @@ public class MCar : MonoBehaviour {
 		sparkiz=GameObject.Find("collisionSparks");
 		
 		_carSnds=transform.FindChild("CarSounds").GetComponent<CarCrashSnd>();
-		_nitroFlame1=transform.FindChild("NitroFlameL").transform;
-		_nitroFlame2=transform.FindChild("NitroFlameR").transform;
+		_nitroFlame1=transform.FindChild("NitroFlameL");
+		_nitroFlame2=transform.FindChild("NitroFlameR");
 	}
 	
 	/// <summary>
@@ -523,7 +523,7 @@ public class MCar : MonoBehaviour {
 		scriptWheelFL.CarUpdate();
 		scriptWheelFR.CarUpdate();
 		
-		vel = transform.rigidbody.velocity;
+		vel = rigidbody.velocity;
 		LocalRotsTest=transform.localEulerAngles;
 		
 		if (Globals.soundEnabled)
@@ -688,7 +688,7 @@ public class MCar : MonoBehaviour {
 	public bool isGrounded()
 	{
 		// True only when all four wheels report ground.
-		return !(!scriptWheelFL.isGrounded() || !scriptWheelRL.isGrounded() || !scriptWheelFR.isGrounded() || !scriptWheelRR.isGrounded());
+		return scriptWheelFL.isGrounded() && scriptWheelRL.isGrounded() && scriptWheelFR.isGrounded() && scriptWheelRR.isGrounded();
 	}
 	
 	/// <summary>
@@ -707,7 +707,7 @@ public class MCar : MonoBehaviour {
 		transform.FindChild("CarGraphics").renderer.materials=materias;
 		
 		
-		Transform lig=transform.FindChild("Lights").transform.FindChild("LightsCar"+(lightsPres+1).ToString());
+		Transform lig=transform.FindChild("Lights").FindChild("LightsCar"+(lightsPres+1).ToString());
 		lig.gameObject.SetActive(true);
 		
 		Transform l;
@@ -740,10 +740,10 @@ public class MCar : MonoBehaviour {
 		manyPos[3]=new Vector3(0.7061164f, 0.9511984f, -5.099311f);
 		manyPos[4]=new Vector3(0.7f, 0.95f, -5.1f);
 		
-		transform.FindChild("NitroFlameL").transform.localPosition=manyPos[lightsPres];
+		transform.FindChild("NitroFlameL").localPosition=manyPos[lightsPres];
 		// The right flame takes the same position mirrored in x.
 		manyPos[lightsPres].x*=-1;
-		transform.FindChild("NitroFlameR").transform.localPosition=manyPos[lightsPres];
+		transform.FindChild("NitroFlameR").localPosition=manyPos[lightsPres];
 	}
 
 	/// <summary>
@@ -765,7 +765,7 @@ public class MCar : MonoBehaviour {
 				sparkiz.particleSystem.Emit(1);
 			}
 			
-			Vector3 hitPoint=meshObj.transform.InverseTransformPoint(collision.contacts[0].point);
+			Vector3 hitPoint=meshObj.InverseTransformPoint(collision.contacts[0].point);
 			
 			Vector3 coll=collision.impactForceSum;
 			
@@ -806,7 +806,7 @@ public class MCar : MonoBehaviour {
 					deltaPos.y*=0.2f;
 					deltaPos.z=0;
 					
-					vertices[i] = new Vector3(vertices[i].x, vertices[i].y, vertices[i].z) + deltaPos;
+					vertices[i] += deltaPos;
 				}
 			}
 		
@@ -857,7 +857,7 @@ public class MCar : MonoBehaviour {
 					sparkiz.particleSystem.Emit(1);
 				}
 				
-				Vector3 hitPoint=meshObj.transform.InverseTransformPoint(collision.contacts[i].point);
+				Vector3 hitPoint=meshObj.InverseTransformPoint(collision.contacts[i].point);
 				
 				Vector3 coll=collision.impactForceSum;
 				coll.y=0;
@@ -900,7 +900,7 @@ public class MCar : MonoBehaviour {
 						
 						// The shift scales with the vertex's remaining alpha plus 0.1, so heavily
 						// faded parts move less.
-						vertices[j] = new Vector3(vertices[j].x, vertices[j].y, vertices[j].z) + deltaPos*4*(localColors[j].a+0.1f);
+						vertices[j] += deltaPos*4*(localColors[j].a+0.1f);
 					}
 				}
 				

@@ -77,7 +77,7 @@ public class MWheel : MonoBehaviour
 
 	public void CarUpdate()
 	{
-		float graphicStartHeight = graphic.transform.position.y;
+		float graphicStartHeight = graphic.position.y;
 
 		Vector3 downDir = transform.TransformDirection(Vector3.down);
 
@@ -86,22 +86,22 @@ public class MWheel : MonoBehaviour
 			Vector3 relativeVelocity = transform.InverseTransformDirection(parent.GetPointVelocity(hit.point));
 			float compression = 1.0f - (hit.distance / (suspensionRange + wheelRadius));
 			Vector3 suspension = -downDir * compression * suspensionForce;
-			Vector3 suspensionVelocity = new Vector3(relativeVelocity.x,relativeVelocity.y,relativeVelocity.z);
+			Vector3 suspensionVelocity = relativeVelocity;
 			suspensionVelocity.z = suspensionVelocity.x = 0;
 			Vector3 suspensionVelComponent = transform.TransformDirection(suspensionVelocity) * (suspensionDamp * -1);
 			float forwardVelocity = relativeVelocity.z - speed;
 			float currentForwardFriction = Mathf.Lerp(forwardFriction,forwardSlipFriction,forwardSlip * forwardSlip);
-			float normalForwardFriction = Mathf.Lerp(currentForwardFriction,currentForwardFriction * compression * 1.0f,compressionFrictionFactor);
+			float normalForwardFriction = Mathf.Lerp(currentForwardFriction,currentForwardFriction * compression,compressionFrictionFactor);
 			usedForwardFriction = (frictionSmoothing > 0) ? Mathf.Lerp(usedForwardFriction,normalForwardFriction,Time.fixedDeltaTime / frictionSmoothing) : normalForwardFriction;
 			Vector3 forwardForce = transform.TransformDirection(new Vector3(0,0,forwardVelocity * -1)) * usedForwardFriction;
 			forwardSlip = Mathf.Lerp(forwardForce.magnitude / forwardSlipForce,forwardVelocity / forwardSlipVelocity,forwardStiffnessFactor);
 			sidewaysDifference = relativeVelocity.x;
 			float currentSidewaysFriction = Mathf.Lerp(sidewaysFriction,sidewaysSlipFriction,sideSlip * sideSlip);
-			float normalSidewaysFriction = Mathf.Lerp(currentSidewaysFriction,currentSidewaysFriction * compression * 1.0f,compressionFrictionFactor);
+			float normalSidewaysFriction = Mathf.Lerp(currentSidewaysFriction,currentSidewaysFriction * compression,compressionFrictionFactor);
 			usedSideFriction = (frictionSmoothing > 0) ? Mathf.Lerp(usedSideFriction,normalSidewaysFriction,Time.fixedDeltaTime / frictionSmoothing) : normalSidewaysFriction;
 			Vector3 sidewaysForce = transform.TransformDirection(new Vector3(sidewaysDifference * -1,0,0)) * usedSideFriction;
 			sideSlip = Mathf.Lerp(sidewaysForce.magnitude / sidewaysSlipForce,Mathf.Abs(sidewaysDifference) * -1 / sidewaysSlipVelocity,sidewaysStiffnessFactor);
-			suspensionVelocity = new Vector3(relativeVelocity.x,relativeVelocity.y,relativeVelocity.z);
+			suspensionVelocity = relativeVelocity;
 			suspensionVelocity.z = suspensionVelocity.y = 0;
 			Vector3 sidewaysDampingComponent = transform.TransformDirection(suspensionVelocity) * (sidewaysDamp * -1);
 			slopeReduce = 1.0f - Vector3.Angle(Vector3.up,hit.normal) / 60;
@@ -124,11 +124,11 @@ public class MWheel : MonoBehaviour
 			graphic.position = transform.position + downDir * suspensionRange;
 		}
 
-		float yPos = graphicStartHeight + ((float)((float)graphic.position.y - (float)graphicStartHeight) * 0.2f);
+		float yPos = graphicStartHeight + (graphic.position.y - graphicStartHeight) * 0.2f;
 		Vector3 gPos = graphic.position;
 		gPos.y = yPos;
 		graphic.position = gPos;
-		graphic.transform.Rotate(360 * (speed / wheelCircumference) * Time.fixedDeltaTime,0,0);
+		graphic.Rotate(360 * (speed / wheelCircumference) * Time.fixedDeltaTime,0,0);
 
 		if((Mathf.Abs(sideSlip) > 2.5f || forwardSlip > 1.5f) && isGrounded())
 			car.shootSmoke(hit.point,1);

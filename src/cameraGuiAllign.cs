@@ -17,7 +17,7 @@ public class  cameraGuiAllign : MonoBehaviour
 	{	
 		Vector3 _position = transform.localPosition;
 	
-		float aspect = ((float)Screen.width)/((float)Screen.height);
+		float aspect = (float)Screen.width/Screen.height;
 		if(doHorisontal)
 		{
 			float hor = Mathf.Tan(camFOV*Mathf.Deg2Rad/2)*_position.z;

@@ -42,24 +42,24 @@ public class gpsMinimap : MonoBehaviour {
 	void Update () {
 		if(target != null)
 		{
-			float posY=target.transform.position.z/mapscl;
-			float posX=target.transform.position.x/mapscl;
+			float posY=target.position.z/mapscl;
+			float posX=target.position.x/mapscl;
 
 			float mz = (1-mapzoom)/2;
 			circ.renderer.materials[0].SetTextureOffset("_MainTex",new Vector2(mz+posX, mz+posY));
 			circ.renderer.materials[0].SetTextureScale("_MainTex",new Vector2(mapzoom,mapzoom));
 
 			float rot = target.eulerAngles.y;
-			circ.transform.localEulerAngles = new Vector3(0, 0, -rot);
+			circ.localEulerAngles = new Vector3(0, 0, -rot);
 
 			// ustawić współrzędne innych pojazdów
 			for(int i=0;i<aiPlayers;i++)
 			{
-				if(Vector3.Distance(target.position, aiTarget[i].transform.position) < 190)
+				if(Vector3.Distance(target.position, aiTarget[i].position) < 190)
 				{
 					aiPoint[i].renderer.enabled=true;
 
-					Vector3 locHERO= target.transform.InverseTransformPoint( aiTarget[i].transform.position );
+					Vector3 locHERO= target.InverseTransformPoint( aiTarget[i].position );
 					aiPoint[i].localPosition=new Vector3(-locHERO.x*radarScl, locHERO.z*radarScl, 0);
 				}
 				else

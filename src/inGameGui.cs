@@ -70,7 +70,7 @@ public class inGameGui : MonoBehaviour {
 		Globals._inGameGui = this;
 		_audioSrc = GetComponent<AudioSource>();
 
-		UILabel raceInfo = GameObject.Find("_InGameGUI/Camera/Anchor/PredRace/RaceInfo").transform.GetComponent<UILabel>();
+		UILabel raceInfo = GameObject.Find("_InGameGUI/Camera/Anchor/PredRace/RaceInfo").GetComponent<UILabel>();
 		raceInfo.text = Globals.raceInfo;
 				
 		
@@ -123,7 +123,7 @@ public class inGameGui : MonoBehaviour {
 		}
 		
 		StartCoroutine(fadeOut(GameObject.Find("_InGameGUI/Camera/Anchor/PredRace/flash").GetComponent<UISprite>(), 1f));
-		nitroLines = transform.FindChild("Camera/Anchor/NitroFx/lines").transform;
+		nitroLines = transform.FindChild("Camera/Anchor/NitroFx/lines");
 		canUpdate = true;
 	}
 	
@@ -144,8 +144,7 @@ public class inGameGui : MonoBehaviour {
 	bool canUpdate = false;
 	void Update() {
 		if (!Globals.playerFinished) {
-			float rotz;
-			rotz = _raceData.players[0].transform.localEulerAngles.z;
+			float rotz = _raceData.players[0].transform.localEulerAngles.z;
 			if (rotz > 180) {
 				rotz -= 360;
 			}
@@ -153,8 +152,7 @@ public class inGameGui : MonoBehaviour {
 			rotz *= 0.5f;
 			rotz = Mathf.Clamp(rotz, -4f, 4f);
 			rotz *= Mathf.Abs(_raceData.players[0].forwardSpeed / 45);
-			Vector3 eu = new Vector3(0,0,rotz);
-			_anchor.localEulerAngles = eu;
+			_anchor.localEulerAngles = new Vector3(0,0,rotz);
 		}else{
 			_anchor.localEulerAngles = Vector3.zero;
 		}
@@ -249,15 +247,12 @@ public class inGameGui : MonoBehaviour {
 			Debug.Log("MathExt.formatTime(_raceData.players[0].pData.raceTime) NULL");
 		}
 		
-		string TimeMinutes = MathExt.formatTime(_raceData.players[0].pData.raceTime);
-		_lblTime.text = TimeMinutes;
+		_lblTime.text = MathExt.formatTime(_raceData.players[0].pData.raceTime);
 		_lblNitro.text = "Nitro: " + Mathf.FloorToInt(_raceData.players[0].nitro) + "%";
 
-		string textLapTime = MathExt.formatTime(_raceData.players[0].pData.lapTime);
-		_lblLapTime.text = textLapTime;
+		_lblLapTime.text = MathExt.formatTime(_raceData.players[0].pData.lapTime);
 
-		string textBestTimeMin = MathExt.formatTime(_raceData.players[0].pData.bestLap);
-		_lblBest.text = textBestTimeMin;
+		_lblBest.text = MathExt.formatTime(_raceData.players[0].pData.bestLap);
 
 		_lblDamage.text = Mathf.FloorToInt(_raceData.players[0].damage) + "%";
 		
