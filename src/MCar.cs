@@ -21,8 +21,7 @@ public class MCar : MonoBehaviour {
 	public float colorAlpha = 1f;
 	
 	/// <summary>
-	/// Sets how much faster braking ramps the input than throttle does. It is also the nitro drain
-	/// per second and the AI's speed and distance thresholds, so changing it changes all of these.
+	/// Sets how much faster braking ramps the input than throttle does.
 	/// </summary>
 	private const float BRAKE_MULTIPLIER=10f;
 	
@@ -301,7 +300,7 @@ public class MCar : MonoBehaviour {
 						}
 						if (motorInput<0)
 						{
-							motorInput+=Time.deltaTime*3;
+							motorInput+=Time.deltaTime*INPUT_DELTA;
 							motorInput=Mathf.Clamp(motorInput,-1,0);
 						}
 					}
@@ -316,7 +315,7 @@ public class MCar : MonoBehaviour {
 						_nitroBoost=1.5f;
 						_nitroBoostAcc=3;
 						
-						nitro -= Time.deltaTime*BRAKE_MULTIPLIER;
+						nitro -= Time.deltaTime*10;
 						if (nitro<0) nitro=0;
 						
 						_nitroUsing+=Time.deltaTime*5;
@@ -370,7 +369,7 @@ public class MCar : MonoBehaviour {
 						}
 						if (motorInput<0)
 						{
-							motorInput+=Time.deltaTime*3;
+							motorInput+=Time.deltaTime*INPUT_DELTA;
 							motorInput=Mathf.Clamp(motorInput,-1,0);
 						}
 					}
@@ -381,7 +380,7 @@ public class MCar : MonoBehaviour {
 						_nitroBoost=1.5f;
 						_nitroBoostAcc=3;
 						
-						nitro -= Time.deltaTime*BRAKE_MULTIPLIER;
+						nitro -= Time.deltaTime*10;
 						if (nitro<0) nitro=0;
 						
 						_nitroUsing+=Time.deltaTime*5;
@@ -1161,8 +1160,8 @@ public class MCar : MonoBehaviour {
 			// distances under 10. A ray that misses counts as 0.
 			if (d1>0 || d2>0)
 			{
-				if (forwardSpeed>BRAKE_MULTIPLIER ) motorInput=-1;
-				else if (forwardSpeed<1 && d1<BRAKE_MULTIPLIER && d2<BRAKE_MULTIPLIER) motorInput=-1;
+				if (forwardSpeed>10) motorInput=-1;
+				else if (forwardSpeed<1 && d1<10 && d2<10) motorInput=-1;
 			}
 			
 			// Reversing flips the steering so the car still turns toward the target.
