@@ -36,7 +36,7 @@ public class CameraFollowAlt : MonoBehaviour {
 	public enum	camType{Behind,Hood,GTA};
 	public 		camType cameraView;
 
-	protected float cameraRotateing;
+	protected float cameraRotating;
 	
 	protected float hiSpeed = 100;
 	protected MCar		_car;
@@ -147,9 +147,9 @@ public class CameraFollowAlt : MonoBehaviour {
 			{
 				// After finishing or dying, the camera orbits at 50 degrees per second at double
 				// height, and collision correction is skipped.
-				wantedRotationAngle = target.eulerAngles.y + cameraRotateing;
+				wantedRotationAngle = target.eulerAngles.y + cameraRotating;
 				wantedHeight = target.position.y + height*2;
-				cameraRotateing += Time.deltaTime * 50;
+				cameraRotating += Time.deltaTime * 50;
 			}
 			currentRotationAngle = Mathf.LerpAngle (currentRotationAngle,wantedRotationAngle,rotationDamping*Time.deltaTime);
 			

@@ -14,7 +14,7 @@ public class CarCrashSnd : MonoBehaviour {
 	protected AudioSource AS_skid;
 	protected AudioSource AS_nitro;
 
-	protected float shkripa = 0;
+	protected float skidTime = 0;
 	protected float skidVol = 0;
 
 	protected MCar _car;
@@ -54,8 +54,8 @@ public class CarCrashSnd : MonoBehaviour {
 			
 			AS_skid.volume = skidVol;
 			
-			shkripa -= Time.deltaTime;
-			if (shkripa <= 0) {
+			skidTime -= Time.deltaTime;
+			if (skidTime <= 0) {
 				AS_skid.Stop();
 			}
 		}
@@ -102,7 +102,7 @@ public class CarCrashSnd : MonoBehaviour {
 	public void playTireSnd()
 	{
 		if (Globals.soundEnabled) {
-			shkripa = 0.1f;
+			skidTime = 0.1f;
 			if (! AS_skid.isPlaying) {
 				AS_skid.clip = Skid;
 				AS_skid.volume = 0.2f;

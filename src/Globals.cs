@@ -30,7 +30,7 @@ public static class Globals {
 	
 	public static bool loadingFrontScreen = true;
 	
-	private static float VOLUME = 1.0f;
+	private static float masterVolume = 1.0f;
 	
 	public static RaceData _raceData;
 	
@@ -38,17 +38,17 @@ public static class Globals {
 	
 	public static void setVolume(float volume)
 	{
-		VOLUME = volume;
+		masterVolume = volume;
 	}
 	
 	public static bool getMuted()
 	{
-		return VOLUME == 0.0f;
+		return masterVolume == 0.0f;
 	}
 	
 	public static float getVolume()
 	{
-		return VOLUME;
+		return masterVolume;
 	}
 	
 	public static void pause()

@@ -10,7 +10,7 @@ public class LensFlareLight : MonoBehaviour {
 	private float maxLightInt;
 	private Light _light;
 	
-	// flare transacpency
+	// flare transparency
 	private float _intensity;
 	
 	// dot prod for light direction

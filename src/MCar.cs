@@ -401,7 +401,7 @@ public class MCar : MonoBehaviour {
 			
 			// Runs for the player and opponents alike. When _nitroUsing is zero the flames scale
 			// to nothing.
-			UpdatenitroFlames();
+			UpdateNitroFlames();
 		}
 	}
 	
@@ -531,12 +531,12 @@ public class MCar : MonoBehaviour {
 			// that, speed rising since the last step plays a one-shot acceleration clip picked by
 			// speed band. The first drop switches to the looping deceleration clip. The
 			// accelerating flag stops the same clip from restarting every step.
-			float engStapAns=Mathf.Abs(forwardSpeed);
+			float absSpeed=Mathf.Abs(forwardSpeed);
 			
 			if (Globals.paused()) engineSound.Pause();
 			else if (!Globals.introCameraView)
 			{
-				if (engStapAns<2)
+				if (absSpeed<2)
 				{
 					if ((engineSound.clip!=engineIdle && engineSound.clip!=engineStart) || !engineSound.isPlaying)
 					{
@@ -545,13 +545,13 @@ public class MCar : MonoBehaviour {
 						engineSound.Play();
 					}
 				}  else {
-					if (lastSpd<engStapAns)
+					if (lastSpd<absSpeed)
 					{
 						if (!accelerating || !engineSound.isPlaying)
 						{
 							accelerating=true;
-							if (engStapAns<20) engineSound.clip=engineAccSp1;
-							else if (engStapAns<45) engineSound.clip=engineAccSp2; 
+							if (absSpeed<20) engineSound.clip=engineAccSp1;
+							else if (absSpeed<45) engineSound.clip=engineAccSp2; 
 							else engineSound.clip=engineAccSp3;
 						
 							engineSound.loop=false;
@@ -569,7 +569,7 @@ public class MCar : MonoBehaviour {
 				}
 			}
 			// Stored even while paused, so the next comparison uses this step's speed.
-			lastSpd=engStapAns;
+			lastSpd=absSpeed;
 		}
 		
 		if(!dead)
@@ -697,52 +697,52 @@ public class MCar : MonoBehaviour {
 	/// </summary>
 	public void SetColor(Material c, Material d, int lightsPres)
 	{
-		Material[] materias=transform.FindChild("CarGraphics").renderer.materials;
+		Material[] materials=transform.FindChild("CarGraphics").renderer.materials;
 		
-		materias[0]=c;
-		materias[2]=d;
-		
-		
-		transform.FindChild("CarGraphics").renderer.materials=materias;
+		materials[0]=c;
+		materials[2]=d;
 		
 		
-		Transform lig=transform.FindChild("Lights").FindChild("LightsCar"+(lightsPres+1).ToString());
-		lig.gameObject.SetActive(true);
+		transform.FindChild("CarGraphics").renderer.materials=materials;
+		
+		
+		Transform lights=transform.FindChild("Lights").FindChild("LightsCar"+(lightsPres+1).ToString());
+		lights.gameObject.SetActive(true);
 		
 		Transform l;
 		
-		l=lig.FindChild("StopLightL");
+		l=lights.FindChild("StopLightL");
 		l.gameObject.SetActive(true);
 		_lightStopL=l.GetComponent<LensFlareLight>();
 		_lightStopL.autoOff=true;
 		
-		l=lig.FindChild("StopLightR");
+		l=lights.FindChild("StopLightR");
 		l.gameObject.SetActive(true);
 		_lightStopR=l.GetComponent<LensFlareLight>();
 		_lightStopR.autoOff=true;
 		
-		l=lig.FindChild("ReverseLightL");
+		l=lights.FindChild("ReverseLightL");
 		l.gameObject.SetActive(true);
 		_lightRevL=l.GetComponent<LensFlareLight>();
 		_lightRevL.autoOff=true;
 		
-		l=lig.FindChild("ReverseLightR");
+		l=lights.FindChild("ReverseLightR");
 		l.gameObject.SetActive(true);
 		_lightRevR=l.GetComponent<LensFlareLight>();
 		_lightRevR.autoOff=true;
 		
-		Vector3[] manyPos= new Vector3[5];
+		Vector3[] flamePositions= new Vector3[5];
 		
-		manyPos[0]=new Vector3(1.386964f, 0.5322677f, -4.862955f);
-		manyPos[1]=new Vector3(0.2628168f, 0.503769f, -5.043612f);
-		manyPos[2]=new Vector3(1.270509f, 0.5366127f, -4.886833f);
-		manyPos[3]=new Vector3(0.7061164f, 0.9511984f, -5.099311f);
-		manyPos[4]=new Vector3(0.7f, 0.95f, -5.1f);
+		flamePositions[0]=new Vector3(1.386964f, 0.5322677f, -4.862955f);
+		flamePositions[1]=new Vector3(0.2628168f, 0.503769f, -5.043612f);
+		flamePositions[2]=new Vector3(1.270509f, 0.5366127f, -4.886833f);
+		flamePositions[3]=new Vector3(0.7061164f, 0.9511984f, -5.099311f);
+		flamePositions[4]=new Vector3(0.7f, 0.95f, -5.1f);
 		
-		transform.FindChild("NitroFlameL").localPosition=manyPos[lightsPres];
+		transform.FindChild("NitroFlameL").localPosition=flamePositions[lightsPres];
 		// The right flame takes the same position mirrored in x.
-		manyPos[lightsPres].x*=-1;
-		transform.FindChild("NitroFlameR").localPosition=manyPos[lightsPres];
+		flamePositions[lightsPres].x*=-1;
+		transform.FindChild("NitroFlameR").localPosition=flamePositions[lightsPres];
 	}
 
 	/// <summary>
@@ -1213,7 +1213,7 @@ public class MCar : MonoBehaviour {
 	/// Spins the two flames by a random angle in opposite directions every frame. Their size is
 	/// _nitroUsing times a random flicker of 0.9 to 1.2.
 	/// </summary>
-	private void UpdatenitroFlames()
+	private void UpdateNitroFlames()
 	{
 		float rot=Random.Range(0,360);
 		

@@ -48,12 +48,12 @@ public static class MathExt {
 	     return result;
 	}
 	
-	public static string formatTime(float milliseconds)
+	public static string formatTime(float totalSeconds)
 	{
-		if(milliseconds < 0)
+		if(totalSeconds < 0)
 			return "--:--:--";
 		
-		int time = Mathf.FloorToInt(milliseconds*1000);
+		int time = Mathf.FloorToInt(totalSeconds*1000);
 	    int seconds = time / 1000;
 	    time = time % 1000;
 	    

@@ -1,8 +1,5 @@
 using UnityEngine;
-using System.Collections.Generic;
 	public static class MenuBtnActions {
-		private static Dictionary<string,int> an;
-		
 		public static void doAction(string act, bool switchState) {
 			switch(act) {
 				case "resume":

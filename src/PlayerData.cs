@@ -16,7 +16,7 @@ public class PlayerData : MonoBehaviour
     protected MCar _car;
     public Vector3 stagaznam;
 
-    protected GameObject go;
+    protected GameObject dummyHelper;
 
     public float destination
     {
@@ -86,7 +86,7 @@ public class PlayerData : MonoBehaviour
     {
         _raceData = GameObject.FindGameObjectWithTag("WaypointMaster").GetComponent<RaceData>();
 
-        go = GameObject.Find("DummyHelper");
+        dummyHelper = GameObject.Find("DummyHelper");
 
         _car = transform.GetComponent<MCar>();
 
@@ -111,11 +111,11 @@ public class PlayerData : MonoBehaviour
             float scaler = stagaznam.z / dist1;
             _destination = _lap * _raceData.waypoints.Length + prevWP_ind + scaler;
 
-            if (go != null)
+            if (dummyHelper != null)
             {
-                go.transform.position = prevWP.position;
-                go.transform.eulerAngles = new Vector3(0, angle, 0);
-                stagaznam = go.transform.InverseTransformPoint(transform.position);
+                dummyHelper.transform.position = prevWP.position;
+                dummyHelper.transform.eulerAngles = new Vector3(0, angle, 0);
+                stagaznam = dummyHelper.transform.InverseTransformPoint(transform.position);
             }
         }
 

@@ -30,7 +30,7 @@ public class RaceData : MonoBehaviour {
     {
         Globals._raceData = this;
 
-        if (reversed) { MakeTreckReverse(); }
+        if (reversed) { MakeTrackReverse(); }
 
         calculateTrackLength();
 
@@ -48,8 +48,8 @@ public class RaceData : MonoBehaviour {
         updateWaypointRotations();
 
         //colors check
-        int[] cls = new int[4]; cls[0] = cls[1] = cls[2] = cls[3] = -1;
-        int[] dcs = new int[4]; dcs[0] = dcs[1] = dcs[2] = dcs[3] = -1;
+        int[] takenColors = new int[4]; takenColors[0] = takenColors[1] = takenColors[2] = takenColors[3] = -1;
+        int[] takenDecals = new int[4]; takenDecals[0] = takenDecals[1] = takenDecals[2] = takenDecals[3] = -1;
 
         players[0].SetColor(Globals.playerColors[Globals.chosenColor], Globals.playerDecals[Globals.chosenModel], Globals.chosenModel);
         Debug.Log("RaceData.cs: isPlayer = " + players[0].is_player);
@@ -64,12 +64,12 @@ public class RaceData : MonoBehaviour {
                 repeat = false;
                 for (int j = 0; j < 4; j++)
                 {
-                    if (chosenColor == cls[j] || chosenColor == Globals.chosenColor)
+                    if (chosenColor == takenColors[j] || chosenColor == Globals.chosenColor)
                     {
                         repeat = true;
                     }
                 }
-                cls[i - 1] = chosenColor;
+                takenColors[i - 1] = chosenColor;
             }
 
             repeat = true;
@@ -80,12 +80,12 @@ public class RaceData : MonoBehaviour {
                 repeat = false;
                 for (int j = 0; j < 4; j++)
                 {
-                    if (chosenDecal == dcs[j] || chosenDecal == Globals.chosenModel)
+                    if (chosenDecal == takenDecals[j] || chosenDecal == Globals.chosenModel)
                     {
                         repeat = true;
                     }
                 }
-                dcs[i - 1] = chosenDecal;
+                takenDecals[i - 1] = chosenDecal;
             }
 
 
@@ -281,7 +281,7 @@ public class RaceData : MonoBehaviour {
         }
     }
 
-    public void MakeTreckReverse()
+    public void MakeTrackReverse()
     {
         for (int i = 1, j = waypoints.Length - 1; i < j; i++, j--)
         {

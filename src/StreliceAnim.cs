@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class StreliceAnim : MonoBehaviour
 {
-    float tme;
+    float elapsed;
     float shift = 0;
     public float spd = 0.125f;
 
@@ -24,10 +24,10 @@ public class StreliceAnim : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-	    tme += Time.deltaTime;
-	    if (tme > spd)
+	    elapsed += Time.deltaTime;
+	    if (elapsed > spd)
 	    {
-	        tme = tme - spd;
+	        elapsed = elapsed - spd;
 	        shift = shift + 0.125f;
 	        if (shift >= 1)
 	        {

@@ -59,8 +59,8 @@ public class gpsMinimap : MonoBehaviour {
 				{
 					aiPoint[i].renderer.enabled=true;
 
-					Vector3 locHERO= target.InverseTransformPoint( aiTarget[i].position );
-					aiPoint[i].localPosition=new Vector3(-locHERO.x*radarScl, locHERO.z*radarScl, 0);
+					Vector3 localPos= target.InverseTransformPoint( aiTarget[i].position );
+					aiPoint[i].localPosition=new Vector3(-localPos.x*radarScl, localPos.z*radarScl, 0);
 				}
 				else
 				{

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 
 public class inGameGui : MonoBehaviour {
-	private bool paused;
 	public float deltaT;
 	public bool Pause;
 	protected RaceData _raceData;
@@ -256,15 +255,15 @@ public class inGameGui : MonoBehaviour {
 
 		_lblDamage.text = Mathf.FloorToInt(_raceData.players[0].damage) + "%";
 		
-		int Lap = _raceData.players[0].pData.lap;
-		if (Lap < 1) {
-			Lap = 1;	
+		int lap = _raceData.players[0].pData.lap;
+		if (lap < 1) {
+			lap = 1;	
 		}
-		if (Lap > Globals.numberOfLaps) {
-			Lap = Globals.numberOfLaps;
+		if (lap > Globals.numberOfLaps) {
+			lap = Globals.numberOfLaps;
 		}
 		if (_lblPlayerLap) {
-			_lblPlayerLap.text = "Lap " + Lap + "/"+ _raceData.numberOfLaps;
+			_lblPlayerLap.text = "Lap " + lap + "/"+ _raceData.numberOfLaps;
 		}
 		
 		if(_raceData.raceType == RaceData.RaceType.TimeTrial) {

@@ -105,7 +105,7 @@ namespace Helper {
 		[SerializeField]
 		private KeyCode m_key;
 		/// <summary>
-		/// Toggle flag to display or hide the console. This should be twiggled by left clicking the console button.
+		/// Toggle flag to display or hide the console. This is toggled by left clicking the console button.
 		/// </summary>
 		private bool m_displayConsole;
 		/// <summary>
@@ -113,7 +113,7 @@ namespace Helper {
 		/// </summary>
 		private bool m_collapseSameEntries;
 		/// <summary>
-		/// The current completo scroll position.
+		/// The current scroll position.
 		/// </summary>
 		private Vector2 m_scrollPos;
 		/// <summary>
